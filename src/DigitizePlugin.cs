@@ -35,7 +35,7 @@ namespace DigitizePlugin
 					return;
 				}
 			DigitizeUIForm duif = new DigitizeUIForm();
-			duif.DesktopLocation = new Point( Params.formXpos, Params.formYpos );
+			duif.DesktopLocation = new System.Drawing.Point( Params.formXpos, Params.formYpos );
 			duif.ShowDialog();
 		}
 
