@@ -25,11 +25,14 @@ namespace DigitizePlugin.Tests
         public List<string> Messages = new List<string>();
         public string Dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 
+        static readonly FieldInfo[] settings = typeof(Params).GetFields();
+        static readonly object[] defaults = settings.Select(f => f.GetValue(null)).ToArray();
+
         // Settings as at the host's start; a drawing of Layer1 (an open polyline with a plunge at
         // its end and a closed one) and Layer2, which holds no polyline.
         public Session()
         {
-            typeof(Params).TypeInitializer.Invoke(null, null);
+            for (int i = 0; i < settings.Length; i++) settings[i].SetValue(null, defaults[i]);
             Directory.CreateDirectory(Dir);
             Layer layer = new Layer { Name = "Layer1" };
             layer.Entities.Add(Polyline(false, 0, 0, 5, 10, 0, 5, 10, 0, 0));
@@ -74,7 +77,7 @@ namespace DigitizePlugin.Tests
                     if (over) return;
                     arm();
                     if (failure == null && DateTime.Now > deadline)
-                        failure = ExceptionDispatchInfo.Capture(new TimeoutException("stalled before step " + next));
+                        failure = ExceptionDispatchInfo.Capture(new TimeoutException("stalled before step " + next + " with " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.Name + " " + f.Text))));
                     if (failure != null)
                     {
                         foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != Host).ToList()) f.Close();
