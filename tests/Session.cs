@@ -8,7 +8,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
-using System.Threading;
 using System.Windows.Forms;
 using CamBam.CAD;
 using CamBam.Geom;
@@ -62,7 +61,6 @@ namespace DigitizePlugin.Tests
         // tick again while its handler runs. A failure or a stall closes every form.
         public void Open(params Func<bool>[] steps)
         {
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             ExceptionDispatchInfo failure = null;
             int next = 0;
             bool over = false;
