@@ -5,7 +5,8 @@
  * A triangle whose circumcircle lies wholly left of the new point can't change again and is set
  * aside. Triangles that use a corner of the enclosing triangle are dropped at the end. A point with
  * the same X and Y as one before it is left out. Progress goes to the background worker, the number
- * of triangles made so far to numtriTB; a cancel request ends the work with null.
+ * of triangles made so far to numtriTB, on its own thread while it has a window; a cancel request
+ * ends the work with null.
  */
 using System;
 using System.Collections.Generic;
@@ -77,7 +78,8 @@ namespace DigitizePlugin
                 {
                     if (bw.CancellationPending) return null;
                     bw.ReportProgress(100 * n / sorted.Count);
-                    numtriTB.Text = Convert.ToString(open.Count + done.Count);
+                    string count = Convert.ToString(open.Count + done.Count);
+                    if (numtriTB.IsHandleCreated) numtriTB.Invoke((MethodInvoker)delegate { numtriTB.Text = count; });
                 }
                 if (last != null && last.X == p.X && last.Y == p.Y) continue;
                 last = p;
