@@ -3,8 +3,8 @@
  * and keeps the choice as the numbers 1 to 6 in the shared Params fields xMap, yMap and zMap. The
  * constructor builds and translates the controls, loads the current mapping into the radio buttons
  * and sets Params.mapAxes. Pressing Close writes the selection back to Params. The form closes
- * only when no two model axes share an input axis; otherwise an error box appears and the form
- * stays open.
+ * only when no two model axes share an input axis; otherwise an error box appears, Params keep the
+ * earlier mapping and the form stays open.
  */
 using System;
 using System.ComponentModel;
@@ -143,11 +143,12 @@ namespace DigitizePlugin
         }
         /// <summary>
         /// Copies the checked button of each group into Params, then rejects any mapping that uses
-        /// one input axis twice. A group with no checked button leaves its Params value unchanged.
-        /// Returns true only when all three values differ.
+        /// one input axis twice and puts the earlier values back. A group with no checked button
+        /// leaves its Params value unchanged. Returns true only when all three values differ.
         /// </summary>
         private bool saveData()
         {
+            int oldX = Params.xMap, oldY = Params.yMap, oldZ = Params.zMap;
             if (radioX1.Checked)
             {
                 Params.xMap = 1;
@@ -221,9 +222,11 @@ namespace DigitizePlugin
                 Params.zMap = 6;
             }
             // The values are already stored in Params when this check runs. Example: X on 1, Y on
-            // 1 and Z on 3 give xMap == yMap, so the message shows and false is returned.
+            // 1 and Z on 3 give xMap == yMap, so the earlier values go back, the message shows and
+            // false is returned.
             if( Params.xMap == Params.yMap ||  Params.xMap == Params.zMap || Params.yMap == Params.zMap )
             {
+                Params.xMap = oldX; Params.yMap = oldY; Params.zMap = oldZ;
                 MessageBox.Show( CamBam.Util.TextTranslation.Translate("Error, Input axes must be mapped to different Model axes"), CamBam.Util.TextTranslation.Translate("Error..."));
                 return false;
             }

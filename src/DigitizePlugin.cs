@@ -37,6 +37,7 @@ namespace DigitizePlugin
 			DigitizeUIForm duif = new DigitizeUIForm();
 			duif.DesktopLocation = new System.Drawing.Point( Params.formXpos, Params.formYpos );
 			duif.ShowDialog();
+			duif.Dispose();
 		}
 
 	}

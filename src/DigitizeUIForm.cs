@@ -20,9 +20,18 @@ namespace DigitizePlugin
 	{
         public class EnglishStreamWriter : StreamWriter
         {
+            private CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+
             public EnglishStreamWriter(Stream path) : base(path, Encoding.ASCII)
             {
                 Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            }
+
+            // the thread's own culture comes back when the writer is closed
+            protected override void Dispose(bool disposing)
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                base.Dispose(disposing);
             }
 
             public override IFormatProvider FormatProvider
@@ -936,7 +945,7 @@ namespace DigitizePlugin
 			TextTranslation.Translate(this);
             ppPanel.Text = TextTranslation.Translate(ppPanel.Text);
             TextTranslation.Translate(ppPanel.Controls, CamBam.CamBamConfig.Defaults.Language);
-            PreprocessPanel.Text = TextTranslation.Translate(ppPanel.Text);
+            PreprocessPanel.Text = TextTranslation.Translate(PreprocessPanel.Text);
             TextTranslation.Translate(PreprocessPanel.Controls, CamBam.CamBamConfig.Defaults.Language);
 
 			// setup background worker
@@ -1021,6 +1030,7 @@ namespace DigitizePlugin
 						if (bw.CancellationPending)
 						{
 							bw.ReportProgress(0); // zero the bar
+							ev.Cancel = true;
 							return;
 						}
 					}
@@ -1099,16 +1109,20 @@ namespace DigitizePlugin
 			{
 				DelaunayTriangulation2d t = new DelaunayTriangulation2d(bw, numtriTB);
 				triangles = t.Triangulate(points);
-				if(triangles==null) return; // check for error exit
-				numtriTB.Text = Convert.ToString(triangles.Count());
+				if(triangles==null) { ev.Cancel = true; return; } // cancelled
+				string count = Convert.ToString(triangles.Count());
+				if(numtriTB.IsHandleCreated) numtriTB.Invoke((MethodInvoker)delegate { numtriTB.Text = count; });
 				saveSTLfile();
 
-				// load surface data into CamBam if asked
+				// load surface data into CamBam if asked, on the host's own thread
 				Cursor.Current = Cursors.Default;
 				if(inputCB.Checked==true)
 				{
-					CamBamUI.MainUI.OpenFile(outputFileTB.Text, true);
-					CamBamUI.MainUI.ActiveView.CADFile.Modified = true;
+					CamBamUI.MainUI.Invoke((MethodInvoker)delegate
+					{
+						CamBamUI.MainUI.OpenFile(outputFileTB.Text, true);
+						CamBamUI.MainUI.ActiveView.CADFile.Modified = true;
+					});
 				}
 			}
 			catch(Exception e)
@@ -1527,6 +1541,7 @@ namespace DigitizePlugin
 		// run button action
 		private void runButton_Click(object sender, EventArgs e)
 		{
+			if(worker.IsBusy) return; // a run is still going on
 			string fname = inputFileTB.Text;
 			points = new List<Point>();
 			string line;
@@ -1573,7 +1588,7 @@ namespace DigitizePlugin
 			if (File.Exists(outputFileTB.Text))
 			{
                 DialogResult result = MessageBox.Show(TextTranslation.Translate("Output file already exists, overwite?"), TextTranslation.Translate("Warning..."), MessageBoxButtons.YesNo);
-				if(result==DialogResult.No) return;
+				if(result==DialogResult.No) { sr.Close(); return; }
 			}
 
 			// start actual process
@@ -1741,7 +1756,7 @@ namespace DigitizePlugin
             int lines = 0;
             bool rescale = rescaleCB.Checked;
 
-            getTransformations();
+            if(getTransformations()==false && rescale) return;
 
             // open input file
             StreamReader sr;
@@ -1759,7 +1774,7 @@ namespace DigitizePlugin
             if (File.Exists(fileNameOut))
             {
                 DialogResult result = MessageBox.Show(TextTranslation.Translate("Output file already exists, overwite?"), TextTranslation.Translate("Warning..."), MessageBoxButtons.YesNo);
-                if(result==DialogResult.No) return;
+                if(result==DialogResult.No) { sr.Close(); return; }
             }
             StreamWriter sw;
             try
@@ -1768,6 +1783,7 @@ namespace DigitizePlugin
             }
             catch (Exception err)
             {
+                sr.Close();
                 MessageBox.Show(TextTranslation.Translate("Error creating ouput file."));
                 return;
             }
@@ -1997,12 +2013,12 @@ namespace DigitizePlugin
         {
             double len = Math.Sqrt((p1.X - p0.X) * (p1.X - p0.X) + (p1.Y - p0.Y) * (p1.Y - p0.Y));
             if (!aboveZbase(p0, p1, true)) return new List<Point3F>(); // a point below Zbase - discard
-            if (len <= Params.gridSize)
+            if (len <= Params.gridSize || Params.gridSize <= 0)
             {
                 List<Point3F> tempPoints = new List<Point3F>();
                 if (aboveZbase(p0, p1, false)) // both points above Zbase - ok
                     tempPoints.Add(p0);
-                return (tempPoints); // segment no longer than the grid size
+                return (tempPoints); // segment no longer than the grid size, or no grid size to step by
             }
 
             // now split segment at its midpoint

@@ -99,7 +99,8 @@ namespace DigitizePlugin.Tests
         {
             Session s = new Session();
             s.Open(Click("DigitizeUIForm", "mapButton"), On("AxesMappingForm", f => Get<RadioButton>(f, "radioY1").Checked = true),
-                Click("AxesMappingForm", "closeButton"), s.Answer("OK"),
+                Click("AxesMappingForm", "closeButton"), s.Answer("OK"), On("AxesMappingForm", f => f.Close()),
+                On("DigitizeUIForm", f => Assert.Equal(2, Params.yMap)), Click("DigitizeUIForm", "mapButton"),
                 On("AxesMappingForm", f => Get<RadioButton>(f, "radioY5").Checked = true), Click("AxesMappingForm", "closeButton"), Close);
             Assert.Equal(new[] { "Error, Input axes must be mapped to different Model axes" }, s.Messages);
             Assert.Equal(5, Params.yMap);

@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using static DigitizePlugin.Tests.Session;
@@ -50,12 +52,19 @@ namespace DigitizePlugin.Tests
         {
             Session s = new Session();
             string xyz = Path.Combine(s.Dir, "points.txt");
-            s.Open(Click("DigitizeUIForm", "PreProcButton"), Choose(xyz), On("DigitizeUIForm", f =>
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("fr-FR");
+            try
             {
-                Assert.Equal(xyz, Get<TextBox>(f, "ppOutputFileNameTB").Text);
-                Assert.True(Get<Button>(f, "ppProcessButton").Enabled);
-                Get<TextBox>(f, "gridSizeTB").Text = "3";
-            }), Process, s.Answer("OK"), Close);
+                s.Open(Click("DigitizeUIForm", "PreProcButton"), Choose(xyz), On("DigitizeUIForm", f =>
+                {
+                    Assert.Equal(xyz, Get<TextBox>(f, "ppOutputFileNameTB").Text);
+                    Assert.True(Get<Button>(f, "ppProcessButton").Enabled);
+                    Get<TextBox>(f, "gridSizeTB").Text = "3";
+                }), Process, s.Answer("OK"), Type("DigitizeUIForm", "xoffTB", "1,5"), Close);
+            }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
+            Assert.Equal(1.5, Params.Xoff);
             Assert.Equal(new[] { "XYZ file saved: 2 polylines, 11 points" }, s.Messages);
             Assert.Equal(new[] { "0,0,5", "2.5,0,5", "5,0,5", "7.5,0,5", "10,0,5", "10,0,0",
                 "0,5,2", "2,5,2", "4,5,2", "4,7,2.5", "4,9,3", "2,7,2.5", "0,5,2" }, File.ReadAllLines(xyz));

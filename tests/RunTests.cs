@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using static DigitizePlugin.Tests.Session;
@@ -42,9 +43,16 @@ namespace DigitizePlugin.Tests
         {
             Session s = new Session();
             string file = s.File("scan.txt", Quad);
+            IntPtr window = s.Host.Handle; // the host's window is up, as in the program
+            List<int> threads = new List<int>();
+            s.Host.TextChanged += delegate { threads.Add(Thread.CurrentThread.ManagedThreadId); };
             s.Open(Steps(LoadTests.Load(file), new[] { Type("DigitizeUIForm", "xscaleTB", "2"), Type("DigitizeUIForm", "zscaleTB", "0.5"),
-                On("DigitizeUIForm", f => Get<CheckBox>(f, "inputCB").Checked = true), Run, Finished,
-                Until("DigitizeUIForm", f => Get<TextBox>(f, "numtriTB").Text == "2"), Run, s.Answer("No"), Close }));
+                On("DigitizeUIForm", f =>
+                {
+                    Get<CheckBox>(f, "inputCB").Checked = true;
+                    Get<TextBox>(f, "numtriTB").TextChanged += delegate { threads.Add(Thread.CurrentThread.ManagedThreadId); };
+                }), Run, Finished, Until("DigitizeUIForm", f => Get<TextBox>(f, "numtriTB").Text == "2"), Run, s.Answer("No"), Close }));
+            Assert.All(threads, t => Assert.Equal(Thread.CurrentThread.ManagedThreadId, t));
             Assert.Equal(new[] { "0 0 0|0 4 1.5|8 0 0.5", "0 4 1.5|10 3 1|8 0 0.5" }, Facets(Path.Combine(s.Dir, "scan.stl")));
             Assert.Equal("CamBam - scan.stl", s.Host.Text);
             Assert.True(s.Host.ActiveView.CADFile.Modified);
