@@ -45,12 +45,13 @@ namespace DigitizePlugin.Tests
             string file = s.File("scan.txt", Quad);
             IntPtr window = s.Host.Handle; // the host's window is up, as in the program
             List<int> threads = new List<int>();
-            s.Host.TextChanged += delegate { threads.Add(Thread.CurrentThread.ManagedThreadId); };
+            EventHandler noteThread = delegate { threads.Add(Thread.CurrentThread.ManagedThreadId); };
+            s.Host.TextChanged += noteThread;
             s.Open(Steps(LoadTests.Load(file), new[] { Type("DigitizeUIForm", "xscaleTB", "2"), Type("DigitizeUIForm", "zscaleTB", "0.5"),
                 On("DigitizeUIForm", f =>
                 {
                     Get<CheckBox>(f, "inputCB").Checked = true;
-                    Get<TextBox>(f, "numtriTB").TextChanged += delegate { threads.Add(Thread.CurrentThread.ManagedThreadId); };
+                    Get<TextBox>(f, "numtriTB").TextChanged += noteThread;
                 }), Run, Finished, Until("DigitizeUIForm", f => Get<TextBox>(f, "numtriTB").Text == "2"), Run, s.Answer("No"), Close }));
             Assert.All(threads, t => Assert.Equal(Thread.CurrentThread.ManagedThreadId, t));
             Assert.Equal(new[] { "0 0 0|0 4 1.5|8 0 0.5", "0 4 1.5|10 3 1|8 0 0.5" }, Facets(Path.Combine(s.Dir, "scan.stl")));
