@@ -27,8 +27,7 @@ namespace DigitizePlugin
         private System.Windows.Forms.Label label7;
         /// <summary>
         /// There is one group box per model axis, and radio buttons in the same container are
-        /// mutually exclusive, so each group holds at most one checked input axis. groupBox1 is the
-        /// Model Y group.
+        /// mutually exclusive, so each group holds at most one checked input axis.
         /// </summary>
         private System.Windows.Forms.GroupBox groupX;
         private System.Windows.Forms.RadioButton radioX6;
@@ -37,7 +36,7 @@ namespace DigitizePlugin
         private System.Windows.Forms.RadioButton radioX2;
         private System.Windows.Forms.RadioButton radioX4;
         private System.Windows.Forms.RadioButton radioX3;
-        private System.Windows.Forms.GroupBox groupBox1;
+        private System.Windows.Forms.GroupBox groupY;
         private System.Windows.Forms.RadioButton radioY6;
         private System.Windows.Forms.RadioButton radioY1;
         private System.Windows.Forms.RadioButton radioY5;
@@ -74,8 +73,7 @@ namespace DigitizePlugin
         /// </summary>
         private void setData()
         {
-            int x = Params.xMap;
-            switch (x)
+            switch (Params.xMap)
             {
                 case 1: 
                     radioX1.Checked = true;
@@ -96,8 +94,7 @@ namespace DigitizePlugin
                     radioX6.Checked = true;
                     break;
             }
-            int y = Params.yMap;
-            switch (y)
+            switch (Params.yMap)
             {
                 case 1:
                     radioY1.Checked = true;
@@ -118,8 +115,7 @@ namespace DigitizePlugin
                     radioY6.Checked = true;
                     break;
             }
-            int z = Params.zMap;
-            switch (z)
+            switch (Params.zMap)
             {
                 case 1:
                     radioZ1.Checked = true;
@@ -278,7 +274,7 @@ namespace DigitizePlugin
             this.radioX2 = new System.Windows.Forms.RadioButton();
             this.radioX4 = new System.Windows.Forms.RadioButton();
             this.radioX3 = new System.Windows.Forms.RadioButton();
-            this.groupBox1 = new System.Windows.Forms.GroupBox();
+            this.groupY = new System.Windows.Forms.GroupBox();
             this.radioY6 = new System.Windows.Forms.RadioButton();
             this.radioY1 = new System.Windows.Forms.RadioButton();
             this.radioY5 = new System.Windows.Forms.RadioButton();
@@ -295,7 +291,7 @@ namespace DigitizePlugin
             this.closeButton = new System.Windows.Forms.Button();
             this.label8 = new System.Windows.Forms.Label();
             this.groupX.SuspendLayout();
-            this.groupBox1.SuspendLayout();
+            this.groupY.SuspendLayout();
             this.groupZ.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -439,21 +435,21 @@ namespace DigitizePlugin
             this.radioX3.TabStop = true;
             this.radioX3.UseVisualStyleBackColor = true;
             // 
-            // groupBox1
+            // groupY
             // 
-            this.groupBox1.Controls.Add(this.radioY6);
-            this.groupBox1.Controls.Add(this.radioY1);
-            this.groupBox1.Controls.Add(this.radioY5);
-            this.groupBox1.Controls.Add(this.radioY2);
-            this.groupBox1.Controls.Add(this.radioY4);
-            this.groupBox1.Controls.Add(this.radioY3);
-            this.groupBox1.Location = new System.Drawing.Point(224, 60);
-            this.groupBox1.Name = "groupBox1";
-            this.groupBox1.Size = new System.Drawing.Size(66, 192);
-            this.groupBox1.TabIndex = 8;
-            this.groupBox1.TabStop = false;
-            this.groupBox1.Tag = "t";
-            this.groupBox1.Text = "Model Y";
+            this.groupY.Controls.Add(this.radioY6);
+            this.groupY.Controls.Add(this.radioY1);
+            this.groupY.Controls.Add(this.radioY5);
+            this.groupY.Controls.Add(this.radioY2);
+            this.groupY.Controls.Add(this.radioY4);
+            this.groupY.Controls.Add(this.radioY3);
+            this.groupY.Location = new System.Drawing.Point(224, 60);
+            this.groupY.Name = "groupY";
+            this.groupY.Size = new System.Drawing.Size(66, 192);
+            this.groupY.TabIndex = 8;
+            this.groupY.TabStop = false;
+            this.groupY.Tag = "t";
+            this.groupY.Text = "Model Y";
             // 
             // radioY6
             // 
@@ -621,7 +617,7 @@ namespace DigitizePlugin
             this.Controls.Add(this.label8);
             this.Controls.Add(this.closeButton);
             this.Controls.Add(this.groupZ);
-            this.Controls.Add(this.groupBox1);
+            this.Controls.Add(this.groupY);
             this.Controls.Add(this.groupX);
             this.Controls.Add(this.label7);
             this.Controls.Add(this.label6);
@@ -634,8 +630,8 @@ namespace DigitizePlugin
             this.Text = "AxesMappingForm";
             this.groupX.ResumeLayout(false);
             this.groupX.PerformLayout();
-            this.groupBox1.ResumeLayout(false);
-            this.groupBox1.PerformLayout();
+            this.groupY.ResumeLayout(false);
+            this.groupY.PerformLayout();
             this.groupZ.ResumeLayout(false);
             this.groupZ.PerformLayout();
             this.ResumeLayout(false);
