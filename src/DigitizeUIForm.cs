@@ -994,14 +994,14 @@ namespace DigitizePlugin
 				List<int> vdup2List = new List<int>();
 				
 				// configure progress. Don't report every time as it slows complicates the whole process
-				long dupCount = 0;
-				long tripCount = (long)(points.Count*(points.Count-1L)/2); // all possible combinations
+				long checkedPairs = 0;
+				long pairCount = points.Count*(points.Count-1L)/2; // all possible combinations
 				for(int i=0; i<points.Count-1; i++)
 				{
 					for(int j=i+1; j<points.Count; j++)
 					{
 						// increment for more accurate progress display
-						dupCount++;
+						checkedPairs++;
 
 						// check for common x,y points
 						if(points[i].X==points[j].X && points[i].Y==points[j].Y && points[i].Z != points[j].Z)
@@ -1021,7 +1021,7 @@ namespace DigitizePlugin
 					// report thread progress every 100 points 
 					if(i%100==0)
 					{
-						int progress = (int)(100*dupCount/tripCount); // triangular number
+						int progress = (int)(100*checkedPairs/pairCount); // triangular number
 						if(progress<0) progress=0;
 						if(progress>100) progress=100;
 						bw.ReportProgress(progress);
@@ -1299,7 +1299,7 @@ namespace DigitizePlugin
 
 			while((line = sr.ReadLine()) != null)
 			{
-				double [] ddd = decodeLine(line);
+				double [] values = decodeLine(line);
 				lineCount++;
 				if(parseError)
 				{
@@ -1311,9 +1311,9 @@ namespace DigitizePlugin
 					points++;
 					try
 					{
-						newX = (double)ddd[0];
-						newY = (double)ddd[1];
-						newZ = (double)ddd[2];
+						newX = values[0];
+						newY = values[1];
+						newZ = values[2];
 
 						if(newX < xMin) 
 						{
@@ -1435,7 +1435,6 @@ namespace DigitizePlugin
 			int currentdim = 0;
 			string newitem;
 			bool labeled = true;
-			int count = 0;
 			//
 			// check for dimensional labels - XYZABC 
 			//
@@ -1479,7 +1478,6 @@ namespace DigitizePlugin
 					parseError = true;
 					return null;
 				}
-				count++;
 			}
 			// check for allocated array containing more dimensions then this line or plus other lines
 			if(items.Count() > numberOfDimensions) numberOfDimensions = items.Count();
@@ -1488,8 +1486,8 @@ namespace DigitizePlugin
 
 		private double[] decodeLine(string line)
 		{
-			double [] data2 = new double[6];
-			string [] items2 = new string[6];
+			double [] data = new double[6];
+			string [] items = new string[6];
 			char [] delim1 = {',',' ','\t'}; // comma delimited
 			char [] delim2 = {';',' ','\t'}; // semi-colon delimited - Euro
 			string culturestring = CultureInfo.CurrentCulture.Name;
@@ -1504,11 +1502,11 @@ namespace DigitizePlugin
 				try
 				{
 					culture = System.Globalization.CultureInfo.CreateSpecificCulture("en-US");
-					items2 = line.Split(delim1,StringSplitOptions.RemoveEmptyEntries);
+					items = line.Split(delim1,StringSplitOptions.RemoveEmptyEntries);
 
 					// get data values from line
-					data2 = decodeValues(items2,culture);
-					if(data2 == null) return null;
+					data = decodeValues(items,culture);
+					if(data == null) return null;
 				}
 				catch(Exception exc)
 				{
@@ -1521,11 +1519,11 @@ namespace DigitizePlugin
 				try
 				{
 					culture = System.Globalization.CultureInfo.CreateSpecificCulture("fr-FR");
-					items2 = line.Split(delim2,StringSplitOptions.RemoveEmptyEntries);
+					items = line.Split(delim2,StringSplitOptions.RemoveEmptyEntries);
 
 					// get data values from line
-					data2 = decodeValues(items2,culture);
-					if(data2 == null) return null;
+					data = decodeValues(items,culture);
+					if(data == null) return null;
 
 				}
 				catch(Exception exc)
@@ -1535,7 +1533,7 @@ namespace DigitizePlugin
 				}
 			}
 			parseError = false;
-			return data2;
+			return data;
 		}
 
 		// run button action
@@ -1594,7 +1592,7 @@ namespace DigitizePlugin
 			// start actual process
 			while((line = sr.ReadLine()) != null)
 			{
-				double [] ddd = decodeLine(line);
+				double [] values = decodeLine(line);
 				lineCount ++;
 				if(parseError)
 				{
@@ -1604,9 +1602,9 @@ namespace DigitizePlugin
 				{
 					try
 					{
-							newX = ddd[0];
-							newY = ddd[1];
-							newZ = ddd[2];
+							newX = values[0];
+							newY = values[1];
+							newZ = values[2];
 							if(insideCrop(newX,newY,newZ) == true)
 							{
 								Point p = new Point(newX, newY, newZ);
@@ -1686,16 +1684,15 @@ namespace DigitizePlugin
 		private void dataButton_Click(object sender, EventArgs e)
 		{
 			string newline;
-			string xof = "";
-			string foram = "F5";
+			string format = "F5";
 
 			if(getTransformations()==false) return;
-			newline = TextTranslation.Translate("Xmin") + ": " + xMin.ToString(foram) + " @(" + xxMin.ToString(foram) + ", " + yxMin.ToString(foram) + ", " + zxMin.ToString(foram) + ")  "+xof+"@(" + Transform(xxMin,xOff,xScale).ToString(foram)+ ", " + Transform(yxMin,yOff,yScale).ToString(foram)+ ", " + Transform(zxMin,zOff,zScale).ToString(foram)  + ")\n";
-			newline += TextTranslation.Translate("Xmax") + ": " + xMax.ToString(foram) + "  @(" + xxMax.ToString(foram) + ", " + yxMax.ToString(foram) + ", " + zxMax.ToString(foram) + ")  "+xof+"@(" + Transform(xxMax,xOff,xScale).ToString(foram)+ ", " + Transform(yxMax,yOff,yScale).ToString(foram)+ ", " + Transform(zxMax,zOff,zScale).ToString(foram)  + ")\n";
-			newline += TextTranslation.Translate("Ymin") + ": " + yMin.ToString(foram) + "  @(" + xyMin.ToString(foram) + ", " + yyMin.ToString(foram) + ", " + zyMin.ToString(foram) + ")  "+xof+"@(" + Transform(xyMin,xOff,xScale).ToString(foram)+ ", " + Transform(yyMin,yOff,yScale).ToString(foram)+ ", " + Transform(zyMin,zOff,zScale).ToString(foram)  + ")\n";
-			newline += TextTranslation.Translate("Ymax") + ": " + yMax.ToString(foram) + "  @(" + xyMax.ToString(foram) + ", " + yyMax.ToString(foram) + ", " + zyMax.ToString(foram) + ")  "+xof+"@(" + Transform(xyMax,xOff,xScale).ToString(foram)+ ", " + Transform(yyMax,yOff,yScale).ToString(foram)+ ", " + Transform(zyMax,zOff,zScale).ToString(foram)  + ")\n";
-			newline += TextTranslation.Translate("Zmin") + ": " + zMin.ToString(foram) + "  @(" + xzMin.ToString(foram) + ", " + yzMin.ToString(foram) + ", " + zzMin.ToString(foram) + ")  "+xof+"@(" + Transform(xzMin,xOff,xScale).ToString(foram)+ ", " + Transform(yzMin,yOff,yScale).ToString(foram)+ ", " + Transform(zzMin,zOff,zScale).ToString(foram)  + ")\n";
-			newline += TextTranslation.Translate("Zmax") + ": " + zMax.ToString(foram) + "  @(" + xzMax.ToString(foram) + ", " + yzMax.ToString(foram) + ", " + zzMax.ToString(foram) + ")  "+xof+"@(" + Transform(xzMax,xOff,xScale).ToString(foram)+ ", " + Transform(yzMax,yOff,yScale).ToString(foram)+ ", " + Transform(zzMax,zOff,zScale).ToString(foram)  + ")\n";
+			newline = TextTranslation.Translate("Xmin") + ": " + xMin.ToString(format) + " @(" + xxMin.ToString(format) + ", " + yxMin.ToString(format) + ", " + zxMin.ToString(format) + ")  @(" + Transform(xxMin,xOff,xScale).ToString(format)+ ", " + Transform(yxMin,yOff,yScale).ToString(format)+ ", " + Transform(zxMin,zOff,zScale).ToString(format)  + ")\n";
+			newline += TextTranslation.Translate("Xmax") + ": " + xMax.ToString(format) + "  @(" + xxMax.ToString(format) + ", " + yxMax.ToString(format) + ", " + zxMax.ToString(format) + ")  @(" + Transform(xxMax,xOff,xScale).ToString(format)+ ", " + Transform(yxMax,yOff,yScale).ToString(format)+ ", " + Transform(zxMax,zOff,zScale).ToString(format)  + ")\n";
+			newline += TextTranslation.Translate("Ymin") + ": " + yMin.ToString(format) + "  @(" + xyMin.ToString(format) + ", " + yyMin.ToString(format) + ", " + zyMin.ToString(format) + ")  @(" + Transform(xyMin,xOff,xScale).ToString(format)+ ", " + Transform(yyMin,yOff,yScale).ToString(format)+ ", " + Transform(zyMin,zOff,zScale).ToString(format)  + ")\n";
+			newline += TextTranslation.Translate("Ymax") + ": " + yMax.ToString(format) + "  @(" + xyMax.ToString(format) + ", " + yyMax.ToString(format) + ", " + zyMax.ToString(format) + ")  @(" + Transform(xyMax,xOff,xScale).ToString(format)+ ", " + Transform(yyMax,yOff,yScale).ToString(format)+ ", " + Transform(zyMax,zOff,zScale).ToString(format)  + ")\n";
+			newline += TextTranslation.Translate("Zmin") + ": " + zMin.ToString(format) + "  @(" + xzMin.ToString(format) + ", " + yzMin.ToString(format) + ", " + zzMin.ToString(format) + ")  @(" + Transform(xzMin,xOff,xScale).ToString(format)+ ", " + Transform(yzMin,yOff,yScale).ToString(format)+ ", " + Transform(zzMin,zOff,zScale).ToString(format)  + ")\n";
+			newline += TextTranslation.Translate("Zmax") + ": " + zMax.ToString(format) + "  @(" + xzMax.ToString(format) + ", " + yzMax.ToString(format) + ", " + zzMax.ToString(format) + ")  @(" + Transform(xzMax,xOff,xScale).ToString(format)+ ", " + Transform(yzMax,yOff,yScale).ToString(format)+ ", " + Transform(zzMax,zOff,zScale).ToString(format)  + ")\n";
 			MyMessageBox mmb = new MyMessageBox(newline);
 			mmb.ShowDialog();
 		}
@@ -1788,7 +1785,7 @@ namespace DigitizePlugin
                 return;
             }
 
-            // get axes transforma         
+            // get axes transformation
             newX = Params.revMap[Params.xMap - 1];
             newY = Params.revMap[Params.yMap - 1];
             newZ = Params.revMap[Params.zMap - 1];
@@ -1822,52 +1819,46 @@ namespace DigitizePlugin
             String newLine = "";
             String outString = "";
 
-            string[] dat, dat2;
+            string[] words;
             int index;
             string tempCoord;
-            double dlt;
             string tempYCoord;
-            double dlt2;
             string tempZCoord;
-            double dlt3;
 
-            dat = line.Split(new Char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            words = line.Split(new Char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
-            for (index = 0; index < dat.Count(); index++)
+            for (index = 0; index < words.Count(); index++)
             {
-                if (dat[index].StartsWith("X") || dat[index].StartsWith("x"))
+                if (words[index].StartsWith("X") || words[index].StartsWith("x"))
                 {
-                    tempCoord = dat[index].Substring(1, dat[index].Length - 1);
+                    tempCoord = words[index].Substring(1, words[index].Length - 1);
                     if (rescaleEnabled == true)
                     {
-                        dlt = (double.Parse(tempCoord) / xScale - xOff);
-                        tempCoord = dlt.ToString();
+                        tempCoord = (double.Parse(tempCoord) / xScale - xOff).ToString();
                     }
                     outString = Char.ToUpper(rX) + tempCoord;
                 }
-                else if (dat[index].StartsWith("Y") || dat[index].StartsWith("y")) 
+                else if (words[index].StartsWith("Y") || words[index].StartsWith("y")) 
                {
-                    tempYCoord = dat[index].Substring(1, dat[index].Length - 1);
+                    tempYCoord = words[index].Substring(1, words[index].Length - 1);
                     if (rescaleEnabled == true)
                     {
-                        dlt2 = (double.Parse(tempYCoord) / yScale - yOff);
-                        tempYCoord = dlt2.ToString();
+                        tempYCoord = (double.Parse(tempYCoord) / yScale - yOff).ToString();
                     }
                     outString = Char.ToUpper(rY) + tempYCoord;
                 }
-                else if (dat[index].StartsWith("Z") || dat[index].StartsWith("z")) 
+                else if (words[index].StartsWith("Z") || words[index].StartsWith("z")) 
                 {
-                    tempZCoord = dat[index].Substring(1, dat[index].Length - 1);
+                    tempZCoord = words[index].Substring(1, words[index].Length - 1);
                     if (rescaleEnabled == true)
                     {
-                        dlt3 = (double.Parse(tempZCoord) / zScale - zOff);
-                        tempZCoord = dlt3.ToString();
+                        tempZCoord = (double.Parse(tempZCoord) / zScale - zOff).ToString();
                     }
                     outString = Char.ToUpper(rZ) + tempZCoord;
                 }
                 else
                 {
-                    outString = dat[index];
+                    outString = words[index];
                 }
 
                 if (newLine.Length == 0)
@@ -1911,7 +1902,7 @@ namespace DigitizePlugin
 
                 List<Entity> entities = layer.Entities;
                 String logString = "";
-                int entityCount2 = 0;
+                int pointCount = 0;
                 int entityCount = 0;
                 int vertexCount = 0;
                 Point3F lastPoint = new Point3F(0, 0, 0);
@@ -1943,7 +1934,7 @@ namespace DigitizePlugin
                                 {
                                     sw.WriteLine(pp.X + "," + pp.Y + "," + pp.Z);
                                 }
-                                entityCount2 = entityCount2 + newPoints.Count();
+                                pointCount = pointCount + newPoints.Count();
                                 vertexCount ++;
                             }
                         else
@@ -1966,7 +1957,7 @@ namespace DigitizePlugin
                                 {
                                     sw.WriteLine(pp.X + "," + pp.Y + "," + pp.Z);
                                 }
-                                entityCount2 = entityCount2 + newPoints.Count();
+                                pointCount = pointCount + newPoints.Count();
                                 vertexCount ++;
                             }
                         }
@@ -1984,11 +1975,11 @@ namespace DigitizePlugin
                 }
 
                 // clean up
-                if (entityCount2 == 0)
+                if (pointCount == 0)
                     MessageBox.Show(TextTranslation.Translate("The selected layer does not have any Polylines."));
                 else
                 {
-                    logString = "XYZ file saved: " + entityCount + " polylines, " + entityCount2 + " points";
+                    logString = "XYZ file saved: " + entityCount + " polylines, " + pointCount + " points";
                     MessageBox.Show(logString);
                 }
 
